@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class InterrogationBlock
+{
+    public int NumberInterrogationBlock;
+    public int NumberCharges;
+    public int NumberFoundCharges;
+}

@@ -1,0 +1,7 @@
+public enum ClueSelectMode
+{
+    Default,
+    FindVariance,
+    AskAboutClue,
+    Charge
+}

@@ -1,0 +1,5 @@
+public enum PageName
+{
+    Clues,
+    Dossier
+}

@@ -1,0 +1,5 @@
+public enum SuspectSelectMode
+{
+    Default,
+    AskAboutSuspect
+}

@@ -1,0 +1,9 @@
+/*
+ * Stand-in for Unity's BaseEventData.
+ */
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * Stand-in for Unity's IPointerClickHandler.
+ */
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * Stand-in for Unity's IPointerEnterHandler.
+ */
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerEnterHandler : IEventSystemHandler
+    {
+        void OnPointerEnter(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,7 @@
+/*
+ * Stand-in for Unity's UnityAction.
+ */
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+}

@@ -62,7 +62,7 @@ public class VarianceController : MonoBehaviour
             if (!CurrentSuspect.FoundVariancesKeys.Contains(varianceKey))
             {
                 CurrentSuspect.FoundVariancesKeys.Add(variance.Key);
-                CurrentSuspect.VariancesPoints = variance.Points;
+                CurrentSuspect.VariancesPoints += variance.Points;
                 CurrentSuspect.IsInterrogationAvailable = IsCharacterInterrogationAvailable(CurrentSuspect.Key, CurrentSuspect.VariancesPoints);
             }
             

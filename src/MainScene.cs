@@ -163,31 +163,22 @@ public static class MainScene
         GameObject characterImage = Create("Character", dialogue.transform);
         Set(dialogueUI, "characterImage", characterImage.AddComponent<Image>());
         Set(dialogueUI, "characterAnimator", characterImage.AddComponent<Animator>());
-        GameObject panel = Create("Panel", dialogue.transform);
-        AddButton(panel, dialogueUI.OnDialogueAreaClicked);
-        Set(dialogueUI, "dialoguePanel", panel);
-        Set(dialogueUI, "characterNameTextArea", CreateText("Name", panel.transform, ""));
-        Set(dialogueUI, "dialogueLineTextArea", CreateText("Text", panel.transform, ""));
-
-        GameObject buttons = Create("Buttons", dialogue.transform);
-        Set(dialogueUI, "buttonsParent", buttons);
-        GameObject top = Create("Top", buttons.transform);
-        Set(dialogueUI, "topButtons", top.transform);
-        AddButton(CreateText("AskAboutClue", top.transform, "Спросить об улике").gameObject, dialogueUI.OnAskAboutClueButtonClick);
-        AddButton(CreateText("AskAboutSuspect", top.transform, "Спросить о подозреваемом").gameObject, dialogueUI.OnAskAboutSuspectButtonClick);
-        GameObject interrogationButton = CreateText("Interrogation", top.transform, "Допрос").gameObject;
+        Transform buttons = CreatePanelAndButtons(dialogueUI, dialogueUI.OnDialogueAreaClicked);
+        Transform top = buttons.GetChild(0);
+        AddButton(CreateText("AskAboutClue", top, "Спросить об улике").gameObject, dialogueUI.OnAskAboutClueButtonClick);
+        AddButton(CreateText("AskAboutSuspect", top, "Спросить о подозреваемом").gameObject, dialogueUI.OnAskAboutSuspectButtonClick);
+        GameObject interrogationButton = CreateText("Interrogation", top, "Допрос").gameObject;
         AddButton(interrogationButton, dialogueUI.OnInterrogationButtonClick);
         Set(dialogueUI, "interrogationButton", interrogationButton.AddComponent<Image>());
         Set(dialogueUI, "spriteInterrogationClosed", Resources.Load<Sprite>("UI/InterrogationClosed"));
         Set(dialogueUI, "spriteInterrogationOpened", Resources.Load<Sprite>("UI/InterrogationOpened"));
 
-        GameObject lower = Create("Lower", buttons.transform);
-        Set(dialogueUI, "lowerButtons", lower.transform);
+        Transform lower = buttons.GetChild(1);
         List<AnswerButton> answerButtons = new List<AnswerButton>();
         List<TextMeshProUGUI> answerTexts = new List<TextMeshProUGUI>();
         for (int i = 0; i < 2; i++)
         {
-            TextMeshProUGUI answerText = CreateText("Answer" + i, lower.transform, "");
+            TextMeshProUGUI answerText = CreateText("Answer" + i, lower, "");
             AnswerButton answerButton = answerText.gameObject.AddComponent<AnswerButton>();
             Image image = answerText.gameObject.AddComponent<Image>();
             image.sprite = Resources.Load<Sprite>("UI/AnswerButton");
@@ -209,23 +200,13 @@ public static class MainScene
         GameObject interrogation = Create("Interrogation", canvas);
         InterrogationUI interrogationUI = interrogation.AddComponent<InterrogationUI>();
         Set(interrogationUI, "characterImage", Create("Character", interrogation.transform).AddComponent<Image>());
-        GameObject panel = Create("Panel", interrogation.transform);
-        AddButton(panel, interrogationUI.OnDialogueAreaClicked);
-        Set(interrogationUI, "dialoguePanel", panel);
-        Set(interrogationUI, "characterNameTextArea", CreateText("Name", panel.transform, ""));
-        Set(interrogationUI, "dialogueLineTextArea", CreateText("Text", panel.transform, ""));
-
-        GameObject buttons = Create("Buttons", interrogation.transform);
-        Set(interrogationUI, "buttonsParent", buttons);
-        Set(interrogationUI, "topButtons", Create("Top", buttons.transform).transform);
-        GameObject lower = Create("Lower", buttons.transform);
-        Set(interrogationUI, "lowerButtons", lower.transform);
+        Transform lower = CreatePanelAndButtons(interrogationUI, interrogationUI.OnDialogueAreaClicked).GetChild(1);
         List<Button> answerButtons = new List<Button>();
         List<TextMeshProUGUI> answerTexts = new List<TextMeshProUGUI>();
         for (int i = 0; i < 3; i++)
         {
             int index = i;
-            TextMeshProUGUI answerText = CreateText("Answer" + i, lower.transform, "");
+            TextMeshProUGUI answerText = CreateText("Answer" + i, lower, "");
             answerButtons.Add(AddButton(answerText.gameObject, () => interrogationUI.OnAnswerButtonClick(index)));
             answerTexts.Add(answerText);
         }
@@ -243,6 +224,22 @@ public static class MainScene
         Set(interrogationUI, "entryPrefab", protocolEntryPrefab);
         Set(interrogationUI, "popupSelectEntryUI", CreateSelectPopup(protocol.transform));
         return interrogationUI;
+    }
+
+    // The panel of the typed-out line, clicked to go on, and the holder of the top and lower
+    // buttons, alike in the dialogue and the interrogation windows; returns the holder.
+    private static Transform CreatePanelAndButtons(MonoBehaviour ui, UnityAction onDialogueAreaClicked)
+    {
+        GameObject panel = Create("Panel", ui.transform);
+        AddButton(panel, onDialogueAreaClicked);
+        Set(ui, "dialoguePanel", panel);
+        Set(ui, "characterNameTextArea", CreateText("Name", panel.transform, ""));
+        Set(ui, "dialogueLineTextArea", CreateText("Text", panel.transform, ""));
+        GameObject buttons = Create("Buttons", ui.transform);
+        Set(ui, "buttonsParent", buttons);
+        Set(ui, "topButtons", Create("Top", buttons.transform).transform);
+        Set(ui, "lowerButtons", Create("Lower", buttons.transform).transform);
+        return buttons.transform;
     }
 
     private static T CreateCell<T>(string name, Transform parent) where T : CellUI

@@ -76,14 +76,6 @@ namespace UnityEngine
             Engine.SetActive(this, value);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            if (!Engine.SendMessage(this, methodName, value))
-            {
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-            }
-        }
-
         internal void Attach(Component component)
         {
             component.gameObject = this;

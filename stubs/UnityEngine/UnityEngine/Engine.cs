@@ -22,7 +22,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<Tween> tweens = new List<Tween>();
         private static readonly List<GameObject> pendingDestroys = new List<GameObject>();
-        private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
 
         private static int frame;
         private static float time;
@@ -402,7 +402,7 @@ namespace UnityEngine
 
         private static MethodInfo FindMessage(Type type, string name, int parameters)
         {
-            if (messages.TryGetValue((type, name + parameters), out MethodInfo method))
+            if (messages.TryGetValue((type, name, parameters), out MethodInfo method))
             {
                 return method;
             }
@@ -417,7 +417,7 @@ namespace UnityEngine
                     }
                 }
             }
-            messages[(type, name + parameters)] = method;
+            messages[(type, name, parameters)] = method;
             return method;
         }
 

@@ -130,11 +130,11 @@ public class CluesController : PageController<ClueEntry, ClueCellUI, CluesUI>
         {
             string[] cols = row.Split(';');
             string fieldId = cols[0];
-            if (fieldId.Contains(key + "_title_rus"))
+            if (fieldId.StartsWith(key + "_title_rus"))
             {
                 info.Title = cols[1];
             }
-            if (fieldId.Contains(key + "_description_rus"))
+            if (fieldId.StartsWith(key + "_description_rus"))
             {
                 info.Description = cols[1];
             }

@@ -170,6 +170,10 @@ public class DialogueUI : MonoBehaviour
 
     public void SetButtonsText(List<Answer> answers)
     {
+        for (int i = 0; i < buttons.Count; i++)
+        {
+            buttons[i].gameObject.SetActive(i < answers.Count);
+        }
         for (int i = 0; i < answers.Count; i++)
         {
             buttonsTMP[i].text = answers[i].Text;

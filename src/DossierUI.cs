@@ -137,10 +137,11 @@ public class DossierUI : PageUI<SuspectEntry, DossierCellUI>
         selectedSuspectLikePizza.text = likePizzaPrefix;
         selectedSuspectDislikePizza.text = dislikePizzaPrefix;
         selectedSuspectAllergy.text = allergyPrefix;
-        // Hobbies and characteristic have no prefix, so they are blanked, and the interrogation
-        // marker stays hidden until a suspect is selected.
+        // Hobbies, characteristic and testimony have no prefix, so they are blanked, and the
+        // interrogation marker stays hidden until a suspect is selected.
         selectedSuspectHobbies.text = "";
         selectedSuspectCharacteristic.text = "";
+        selectedSuspectTestimony.text = "";
         selectedSuspectInterrogationImage.SetActive(false);
     }
 
@@ -156,6 +157,7 @@ public class DossierUI : PageUI<SuspectEntry, DossierCellUI>
         selectedSuspectAllergy.text = suspect.Allergy;
         selectedSuspectHobbies.text = suspect.Hobbies;
         selectedSuspectCharacteristic.text = suspect.Characteristic;
+        selectedSuspectTestimony.text = suspect.Testimony;
         // The interrogation marker is shown only while the suspect reports an interrogation as
         // available.
         selectedSuspectInterrogationImage.SetActive(suspect.IsInterrogationAvailable);

@@ -239,7 +239,7 @@ public class InterrogationController : MonoBehaviour
         var keyArray = dialogueKey.Split("_");
         info.CharacterKey = keyArray[0];
         info.DialogueBlockNumber = int.TryParse(keyArray[4], out int cases) ? cases : 0;
-        info.AnswersKey = $"{info.CharacterKey}_interrogationBlock_{currentInterrogationBlock.NumberInterrogationBlock}_answer_{info.DialogueBlockNumber}";
+        info.AnswersKey = $"{info.CharacterKey}_interrogationBlock_{currentInterrogationBlock.NumberInterrogationBlock}_answer_{info.DialogueBlockNumber}_";
         info.EndSpeech = false;
         info.NotRecordProtocol = false;
         info.NextDialogueKey = -1;

@@ -3,6 +3,7 @@ using UnityEngine;
 [CreateAssetMenu(fileName = "NewSuspect", menuName = "Game/Suspect")]
 public class SuspectSO : InfoSO
 {
+    [field: SerializeField]
     public string Age { get; set; }
 
     [field: SerializeField]

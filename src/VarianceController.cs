@@ -113,7 +113,7 @@ public class VarianceController : MonoBehaviour
         foreach (var line in Game.Instance.VariancesDataFile)
         {
             string[] data = line.Split(';');
-            if (data[0].Contains(key))
+            if (data[0].Contains(key) && !data[0].Contains("_pointsForInterrogation"))
             {
                 totalVariances++;
             }
@@ -129,7 +129,7 @@ public class VarianceController : MonoBehaviour
             string[] data = line.Split(';');
             // Returns the trimmed second column of the first matching row, or null when no row
             // matches.
-            if (data[0].Contains(key + "_title_rus"))
+            if (data[0].StartsWith(key + "_title_rus"))
             {
                 return data[1].Trim();
             }

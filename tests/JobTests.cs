@@ -119,7 +119,8 @@ public class JobTests : GameTest
     [Fact]
     public void TheDossierShowsWhatIsLearnedOfASuspect()
     {
-        Run("click World/chef", "click Dialogue/Close", "key InventoryToggle", "click DossierBookmark");
+        Run("click World/chef", "click Dialogue/Panel", "click Dialogue/Panel", "click Dialogue/Panel", "click Answer1");
+        Run("click Dialogue/Panel", "click Dialogue/Panel", "click DossierBookmark");
         string screen = Run("click Dossier/Viewport/Content/0");
 
         Assert.Contains("Dossier/Portrait: [chef]", screen);
@@ -128,6 +129,7 @@ public class JobTests : GameTest
         Assert.Contains("Dossier/Occupation: \"Шеф-повар пиццерии\\n\"", screen);
         Assert.Contains("Dossier/Allergy: \"Аллергия: - Ананасы\\n\"", screen);
         Assert.Contains("Dossier/LikePizza: \"Любимая пицца: \"", screen);
+        Assert.Contains("Dossier/Testimony: \"- Весь вечер провёл на кухне\\n\"", screen);
         Assert.False(Shown("Dossier/InterrogationMarker"));
 
         Suspect("chef").IsInterrogationAvailable = true;
@@ -170,6 +172,7 @@ public class JobTests : GameTest
         Assert.Contains("Dossier/Characteristic: \"Перчатка противоречит этому пункту\"", screen);
         Assert.Equal(2, Suspect("chef").VariancesPoints);
         Assert.Contains("Dossier/InterrogationMarker: \"Допрос открыт\"", screen);
+        Assert.True(GameScene.Instance.VarianceController.HaveAllVariancesFound("chef", Suspect("chef").FoundVariancesKeys.Count));
 
         screen = Run(StartInterrogation[..^1]);
         Assert.Contains("Top/Interrogation: \"Допрос\" [InterrogationOpened] *", screen);

@@ -1,6 +1,7 @@
 /*
  * Tests of the rules, branches and error paths that the jobs rest on.
  */
+using System.Linq;
 using Xunit;
 
 public class RuleTests : GameTest
@@ -81,6 +82,19 @@ public class RuleTests : GameTest
         Assert.Contains("Top/Interrogation: \"Допрос\" [InterrogationClosed] *", screen);
         Assert.False(Shown("Canvas/Interrogation"));
         Assert.False(GameScene.Instance.VarianceController.IsCharacterInterrogationAvailable("courier", 100));
+    }
+
+    [Fact]
+    public void AnInterrogationBlockTakesNoAnswersOfABlockWhoseNumberBeginsWithItsOwn()
+    {
+        Run(FindBothContradictions);
+        Run(StartInterrogation);
+        string[] rows = Game.Instance.InterrogationsDataFile;
+        typeof(Game).GetProperty("InterrogationsDataFile").SetValue(Game.Instance, rows.Append("chef_interrogationBlock_0_answer_10_0_text;Десятый вопрос").ToArray());
+        string screen = Run("click Interrogation/Panel", "click Interrogation/Panel", "click Answer0", "click Interrogation/Panel", "click Interrogation/Panel");
+
+        Assert.DoesNotContain("Десятый вопрос", screen);
+        Assert.Contains("Protocol/Content/3: \"Дэн: Я всё записал.\"", screen);
     }
 
     [Fact]

@@ -236,9 +236,9 @@ public class InterrogationController : MonoBehaviour
     {
         InterrogationDialogueBlock info = new InterrogationDialogueBlock();
 
-        var keyArray = dialogueKey.Split("_");
-        info.CharacterKey = keyArray[0];
-        info.DialogueBlockNumber = int.TryParse(keyArray[4], out int cases) ? cases : 0;
+        var dialogueKeyParts = dialogueKey.Split("_");
+        info.CharacterKey = dialogueKeyParts[0];
+        info.DialogueBlockNumber = int.TryParse(dialogueKeyParts[4], out int blockNumber) ? blockNumber : 0;
         info.AnswersKey = $"{info.CharacterKey}_interrogationBlock_{currentInterrogationBlock.NumberInterrogationBlock}_answer_{info.DialogueBlockNumber}_";
         info.EndSpeech = false;
         info.NotRecordProtocol = false;
@@ -250,15 +250,15 @@ public class InterrogationController : MonoBehaviour
             var key = keyAndData[0];
             if (key.Contains(dialogueKey))
             {
-                var keyArray2 = key.Split("_");
-                if (keyArray2.Length == 7 && keyArray2[6].Trim() == "Player")
+                var lineParts = key.Split("_");
+                if (lineParts.Length == 7 && lineParts[6].Trim() == "Player")
                 {
-                    info.DialogueBlockLines.Add(new DialogueBlockLine(keyArray2[6].Trim(), "Дэн", keyAndData[1].Trim()));
+                    info.DialogueBlockLines.Add(new DialogueBlockLine(lineParts[6].Trim(), "Дэн", keyAndData[1].Trim()));
                 }
-                else if (keyArray2.Length == 7 && keyArray2[6].Trim() == info.CharacterKey)
+                else if (lineParts.Length == 7 && lineParts[6].Trim() == info.CharacterKey)
                 {
                     var characterName = GameScene.Instance.DossierController.GetSuspectName(info.CharacterKey);
-                    info.DialogueBlockLines.Add(new DialogueBlockLine(keyArray2[6].Trim(), characterName, keyAndData[1].Trim()));
+                    info.DialogueBlockLines.Add(new DialogueBlockLine(lineParts[6].Trim(), characterName, keyAndData[1].Trim()));
                 }
                 else if (key.Contains("nextDialogue"))
                 {
@@ -402,8 +402,8 @@ public class InterrogationController : MonoBehaviour
             {
                 if (key.Contains("nextDialogueBlock"))
                 {
-                    int.TryParse(keyAndData[1], out int answer);
-                    charge.DialogueBlockNumber = answer;
+                    int.TryParse(keyAndData[1], out int dialogueBlockNumber);
+                    charge.DialogueBlockNumber = dialogueBlockNumber;
                 }
                 else if (key.Contains("text"))
                 {

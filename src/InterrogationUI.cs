@@ -191,9 +191,9 @@ public class InterrogationUI : MonoBehaviour
     {
         characterImage.sprite = null;
 
-        foreach (var button in buttonsTMP)
+        foreach (var buttonText in buttonsTMP)
         {
-            button.text = "";
+            buttonText.text = "";
         }
 
         characterNameTextArea.text = "";

@@ -49,10 +49,10 @@ public abstract class PageUI<TEntry, TCellUI> : MonoBehaviour where TEntry : Ent
     {
         // Each new cell gets its loop index and is appended to uiCells, after any cells already in
         // the list.
-        for (int I = 0; I < gridSize; I++)
+        for (int i = 0; i < gridSize; i++)
         {
             TCellUI cell = Instantiate(cellPrefab, contentPanel);
-            cell.Index = I;
+            cell.Index = i;
             uiCells.Add(cell);
         }
         // Forces the layout group to place the new cells now rather than at the end of the frame,

@@ -121,10 +121,8 @@ public class CluesController : PageController<ClueEntry, ClueCellUI, CluesUI>
     {
         ClueInfo info = new ClueInfo();
         info.Key = key;
-        var sprite = Resources.Load<Sprite>("CluesIcons/" + key);
-        info.SmallSprite = sprite;
-        var sprite2 = Resources.Load<Sprite>("CluesDecriptionIcons/" + key);
-        info.FullSprite = sprite2;
+        info.SmallSprite = Resources.Load<Sprite>("CluesIcons/" + key);
+        info.FullSprite = Resources.Load<Sprite>("CluesDecriptionIcons/" + key);
         var rows = Game.Instance.CluesDataFile;
         foreach (string row in rows)
         {

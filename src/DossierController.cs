@@ -113,8 +113,7 @@ public class DossierController : PageController<SuspectEntry, DossierCellUI, Dos
             Testimony = suspectEntry.Testimony.Text,
             IsInterrogationAvailable = suspectEntry.IsInterrogationAvailable
         };
-        Sprite sprite = Resources.Load<Sprite>($"SuspectIcons/{suspectEntry.Key}");
-        info.Sprite = sprite;
+        info.Sprite = Resources.Load<Sprite>($"SuspectIcons/{suspectEntry.Key}");
 
         return info;
     }
@@ -142,7 +141,6 @@ public class DossierController : PageController<SuspectEntry, DossierCellUI, Dos
         }
 
         DossierCellUI uiCell = UI.GetCellByPos(cellPos);
-        RectTransform rect = uiCell.GetComponent<RectTransform>();
         UI.ShowSelectButtonPopup(uiCell);
     }
 

@@ -299,7 +299,7 @@ public class InterrogationController : MonoBehaviour
                 }
             }
         }
-        info.HasAnswers = info.Answers.Count > 0 ? true : false;
+        info.HasAnswers = info.Answers.Count > 0;
 
         if (info.DialogueBlockLines.Count == 0 && !info.HasAnswers)
         {

@@ -317,7 +317,6 @@ public class InterrogationUI : MonoBehaviour
         selectedEntryIndex = entryUI.Index;
 
         var rect = entryUI.GetComponent<RectTransform>();
-        var popupRect = gameObject.GetComponent<RectTransform>();
         popupSelectEntryUI.Show(rect);
     }
 

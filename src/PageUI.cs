@@ -155,8 +155,6 @@ public abstract class PageUI<TEntry, TCellUI> : MonoBehaviour where TEntry : Ent
     public void ShowSelectButtonPopup(TCellUI selectedCell)
     {
         RectTransform cellTransform = selectedCell.GetComponent<RectTransform>();
-        RectTransform rectTransform = gameObject.GetComponent<RectTransform>();
-    
         popupSelectButtonUI.Show(cellTransform);
     }
 
